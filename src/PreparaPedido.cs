@@ -84,8 +84,9 @@ namespace ElnoZa
             InicializaWS();
             ws.BuscaPedidoAsync(tipcom, tipfac, nrosuc, nrofac);
             // Only ArmaDetallePedidoCompleted fills the grid. BuscaDetalleCompleted is attached
-            // but no BuscaDetalle call is made here.
-            ws.ArmaDetallePedidoAsync(idUsrLog, tipcom, tipfac, nrosuc, nrofac);
+            // but no BuscaDetalle call is made here. It gets a user state of its own: the proxy
+            // refuses a second outstanding call with the same (null) state as BuscaPedido's.
+            ws.ArmaDetallePedidoAsync(idUsrLog, tipcom, tipfac, nrosuc, nrofac, new object());
         }
         public override void OnBackPressed()
         {

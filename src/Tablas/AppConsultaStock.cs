@@ -1,4 +1,4 @@
-namespace ElnoZa.Tablas
+namespace ElnoZa.WSRalbedex
 {
     /// <summary>
     /// Flat result of a stock lookup: a count plus the locations text, with no behaviour of its

@@ -1,6 +1,6 @@
 using System;
 
-namespace ElnoZa.Tablas
+namespace ElnoZa.WSRalbedex
 {
     /// <summary>
     /// User record; every field but the string ones is nullable, so callers must check HasValue

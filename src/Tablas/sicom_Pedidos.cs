@@ -1,6 +1,6 @@
 using System;
 
-namespace ElnoZa.Tablas
+namespace ElnoZa.WSRalbedex
 {
     /// <summary>
     /// Order header; tipcom, tipfac, nrosuc and nrofac also appear on each detail line, which is
@@ -27,7 +27,7 @@ namespace ElnoZa.Tablas
         public bool estado { get; set; }
         public decimal importe { get; set; }
         public decimal iva21 { get; set; }
-        public decimal iva10 { get; set; }
+        public decimal iva105 { get; set; }
         public decimal nogravado { get; set; }
         public decimal descuento { get; set; }
         public decimal interes { get; set; }
@@ -41,6 +41,7 @@ namespace ElnoZa.Tablas
         /// </summary>
         public bool preparado { get; set; }
         public string usrPreparo { get; set; }
+        public int codEstado { get; set; }
         public string observaciones { get; set; }
         public string usrControlo { get; set; }
         public int bultos { get; set; }

@@ -1,6 +1,6 @@
 using System;
 
-namespace ElnoZa.Tablas
+namespace ElnoZa.WSRalbedex
 {
     /// <summary>
     /// Order line; cantidad is the ordered amount and cantLeida the amount read so far, both plain

@@ -1,4 +1,4 @@
-namespace ElnoZa.Tablas
+namespace ElnoZa.WSRalbedex
 {
     /// <summary>
     /// Product record keyed by rubro and codmer, the same pair used on order lines and shelf

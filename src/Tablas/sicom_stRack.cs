@@ -1,4 +1,4 @@
-namespace ElnoZa.Tablas
+namespace ElnoZa.WSRalbedex
 {
     /// <summary>
     /// Rack slot addressed by deposito, rack, columna, fila and altura, with its capacity.

@@ -1,4 +1,4 @@
-namespace ElnoZa.Tablas
+namespace ElnoZa.WSRalbedex
 {
     /// <summary>
     /// Stock of one product (rubro, codmer) at one rack slot, using the same address fields as the
