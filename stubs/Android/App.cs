@@ -146,7 +146,7 @@ namespace Android.Content
         }
 
         /// <summary>The activity class that the intent starts.</summary>
-        public Type Component { get; }
+        internal Type Component { get; }
 
         public Android.Net.Uri Data { get; private set; }
 
@@ -167,12 +167,6 @@ namespace Android.Content
 
     public class DialogClickEventArgs : EventArgs
     {
-        public DialogClickEventArgs(int which)
-        {
-            Which = which;
-        }
-
-        public int Which { get; }
     }
 }
 
@@ -271,7 +265,6 @@ namespace Android.App
         internal Context Context { get; }
         internal string Title { get; private set; }
         internal string Message { get; private set; }
-        internal bool Cancelable { get; private set; } = true;
 
         public class Builder
         {
@@ -292,12 +285,15 @@ namespace Android.App
         public void SetIcon(int iconId) => Device.Current.CheckImage(iconId);
 
         public void SetButton(string text, EventHandler<DialogClickEventArgs> handler) =>
-            Buttons[text] = () => handler(this, new DialogClickEventArgs(-1));
+            Buttons[text] = () => handler(this, new DialogClickEventArgs());
 
         public void SetButton2(string text, EventHandler<DialogClickEventArgs> handler) =>
-            Buttons[text] = () => handler(this, new DialogClickEventArgs(-2));
+            Buttons[text] = () => handler(this, new DialogClickEventArgs());
 
-        public void SetCancelable(bool flag) => Cancelable = flag;
+        /// <summary>Back never closes a dialog on this device: it waits for one of its buttons.</summary>
+        public void SetCancelable(bool flag)
+        {
+        }
 
         public void SetCanceledOnTouchOutside(bool cancel)
         {

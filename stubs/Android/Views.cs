@@ -90,10 +90,7 @@ namespace Android.Views
 
         public View(Context context)
         {
-            Context = context;
         }
-
-        public Context Context { get; }
 
         public ViewStates Visibility { get; set; }
 
@@ -256,7 +253,7 @@ namespace Android.Widget
                 if (isChecked != value)
                 {
                     isChecked = value;
-                    CheckedChange?.Invoke(this, new CheckedChangeEventArgs(value));
+                    CheckedChange?.Invoke(this, new CheckedChangeEventArgs());
                 }
             }
         }
@@ -265,12 +262,6 @@ namespace Android.Widget
 
         public class CheckedChangeEventArgs : EventArgs
         {
-            public CheckedChangeEventArgs(bool isChecked)
-            {
-                IsChecked = isChecked;
-            }
-
-            public bool IsChecked { get; }
         }
     }
 
