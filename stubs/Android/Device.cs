@@ -280,10 +280,7 @@ namespace Android.Host
             activity.RequestCode = requestCode;
             stack.Add(activity);
             activity.Create();
-            foreach (var surface in Walk(activity).Select(v => v.View).OfType<SurfaceView>())
-            {
-                Post(() => Surface(surface, true));
-            }
+            Surfaces(activity, true);
         });
 
         internal void Finish(Activity activity)
@@ -293,10 +290,7 @@ namespace Android.Host
                 return;
             }
             dialogs.RemoveAll(d => d.Context == activity);
-            foreach (var surface in Walk(activity).Select(v => v.View).OfType<SurfaceView>())
-            {
-                Post(() => Surface(surface, false));
-            }
+            Surfaces(activity, false);
             var caller = activity.Caller;
             if (activity.RequestCode is int requestCode && stack.Contains(caller))
             {
@@ -312,18 +306,22 @@ namespace Android.Host
             }
         }
 
-        static void Surface(SurfaceView surface, bool created)
+        /// <summary>Queues the holder callbacks of the activity's surfaces: created once it shows, destroyed when it goes.</summary>
+        void Surfaces(Activity activity, bool created)
         {
-            foreach (var callback in ((SurfaceHolder)surface.Holder).Callbacks.ToList())
+            foreach (var holder in Walk(activity).Select(v => v.View).OfType<SurfaceView>().Select(surface => surface.Holder))
             {
-                if (created)
+                Post(() => ((SurfaceHolder)holder).Callbacks.ToList().ForEach(callback =>
                 {
-                    callback.SurfaceCreated(surface.Holder);
-                }
-                else
-                {
-                    callback.SurfaceDestroyed(surface.Holder);
-                }
+                    if (created)
+                    {
+                        callback.SurfaceCreated(holder);
+                    }
+                    else
+                    {
+                        callback.SurfaceDestroyed(holder);
+                    }
+                }));
             }
         }
 
