@@ -23,9 +23,12 @@ public class WSPedidos
     }
 
     /// <summary>The product's locations with stock in the user's deposit, largest first.</summary>
-    List<sicom_stUbicaciones> ConStock(string idUser, int rubro, string codmer) => d.Stock
-        .Where(s => s.deposito == Deposito(idUser) && s.rubro == rubro && s.codmer == codmer && s.cantidad > 0)
-        .OrderByDescending(s => s.cantidad).ToList();
+    List<sicom_stUbicaciones> ConStock(string idUser, int rubro, string codmer)
+    {
+        int deposito = Deposito(idUser);
+        return d.Stock.Where(s => s.deposito == deposito && s.rubro == rubro && s.codmer == codmer && s.cantidad > 0)
+            .OrderByDescending(s => s.cantidad).ToList();
+    }
 
     sicom_Pedidos Pedido(string tipcom, string tipfac, int nrosuc, int nrofac) =>
         d.Pedidos.FirstOrDefault(p => p.tipcom == tipcom && p.tipfac == tipfac && p.nrosuc == nrosuc && p.nrofac == nrofac);
