@@ -107,11 +107,11 @@ namespace ElnoZa
         private void TxtCodbar_TextChanged(object sender, Android.Text.TextChangedEventArgs e)
         {
             // A dash marks the rubro-codmer form, e.g. "12-ABC" gives rubro 12 and codmer "ABC".
-            // Text before the dash must be an integer or Convert.ToInt32 throws inside the event.
+            // Text before the dash that is no integer makes rubro 0, so no product is found.
             if (txtCodbar.Text.Contains("-"))
             {
                 //Se busca por rubro y codmer
-                rubro = Convert.ToInt32(txtCodbar.Text.Substring(0, txtCodbar.Text.IndexOf("-")));
+                int.TryParse(txtCodbar.Text.Substring(0, txtCodbar.Text.IndexOf("-")), out rubro);
                 codmer = txtCodbar.Text.Substring(txtCodbar.Text.IndexOf("-") + 1);
 
                 // Fires on every keystroke, so several searches can be in flight; each completion
@@ -158,7 +158,6 @@ namespace ElnoZa
             string error = string.Empty;
             AppConsultaStock consulta = new AppConsultaStock(); // Creo un objeto vacio del tipo de dato que se espera recibir en "e.Result"
 
-            // When Error is set nothing on screen changes; the message is kept only in a local.
             if (e.Error != null)
             {
                 error = e.Error.Message;
@@ -185,12 +184,12 @@ namespace ElnoZa
                     }
                     else
                     {
-                        // A null result shows placeholder location text, not an empty label.
                         lblStock.Text = "Stock: ";
-                        lblUbicacion.Text = "Ubicacion: \nPrueba\nSalto de linea";
+                        lblUbicacion.Text = "";
                     }
                 }
             }
+            lblMensaje.Text = error;
         }
 
         private void Ws_BuscaProductoCodbarCompleted(object sender, BuscaProductoCodbarCompletedEventArgs e)
@@ -224,6 +223,7 @@ namespace ElnoZa
                         codmer = producto.codmer;
                         //Cargo pantalla
                         lblRubroCodigo.Text = "Rubro: " + producto.rubro.ToString() + " - Código: " + producto.codmer;
+                        lblDescriProd.Text = "Producto: " + producto.nombre;
                         //Consulto si tiene stock y ubicacion
                         ws.ConsultaStockAsync(idUsrLog, rubro, codmer);
                     }
@@ -233,11 +233,13 @@ namespace ElnoZa
                         rubro = 0;
                         codmer = "";
                         lblRubroCodigo.Text = "Rubro: - Código: ";
+                        lblDescriProd.Text = "Producto: ";
                         lblStock.Text = "Stock: 0";
                         lblUbicacion.Text = "";
                     }
                 }
             }
+            lblMensaje.Text = error;
         }
 
         private void Ws_BuscaProductoCompleted(object sender, BuscaProductoCompletedEventArgs e)
@@ -284,11 +286,13 @@ namespace ElnoZa
                         rubro = 0;
                         codmer = "";
                         lblRubroCodigo.Text = "Rubro: - Código: ";
+                        lblDescriProd.Text = "Producto: ";
                         lblStock.Text = "Stock: 0";
                         lblUbicacion.Text = "";
                     }
                 }
             }
+            lblMensaje.Text = error;
         }
     }
 }

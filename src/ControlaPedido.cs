@@ -147,7 +147,7 @@ namespace ElnoZa
                 // and always matches; no camera scan happens.
                 txtCodbar.Text = nrosuc.ToString("0000") + nrofac.ToString("00000000");
                 // Disabled while the synchronous service calls run, to block a second tap; it is
-                // re-enabled only on the 12-character path.
+                // re-enabled on the 12-character path and after an error.
                 btnScan.Enabled = false;
                 if (txtCodbar.Text.Length == 12)
                 {
@@ -176,6 +176,7 @@ namespace ElnoZa
             }
             catch (Exception ex)
             {
+                btnScan.Enabled = true;
                 await Mensaje.Mostrar("Error!", "Se produjo un error al intentar escanear el código del pedido.\nError: " + ex.Message, this);
             }
         }
@@ -204,14 +205,15 @@ namespace ElnoZa
                 string rta = "";
                 if (chkRechazo.Checked)
                 {
-                    // Sends back the whole order record with every field unchanged except the
-                    // control flag and controller.
+                    // Sends back the whole order record unchanged except the assigned user (its
+                    // preparer), the prepared flag, the preparer, the controller and the
+                    // observations, which carry the rejection reason.
                     rta = ws.ModificaPedido(pedScan.tipcom, pedScan.tipfac, pedScan.nrosuc, pedScan.nrofac, pedScan.nrocli, pedScan.moneda,
                                             pedScan.fecent, pedScan.fecvto, pedScan.fectrx, pedScan.hortrx, pedScan.coniva, pedScan.concepto,
                                             pedScan.estado, pedScan.importe, pedScan.iva21, pedScan.iva105, pedScan.nogravado, pedScan.descuento,
                                             pedScan.interes, pedScan.imppgo, pedScan.tipoPago, pedScan.cuit, pedScan.usrPreparo,
                                             false, "", // Indica que debe volver a preparación sin importar que ya haya sido preparado por otro
-                                            pedScan.codEstado, pedScan.observaciones, pedScan.idUsuario);
+                                            pedScan.codEstado, txtRechazo.Text, pedScan.idUsuario);
 
                     if (rta != "OK")
                     {
@@ -281,7 +283,11 @@ namespace ElnoZa
             GridLayout.Spec spCenter = GridLayout.InvokeSpec(2, 1, GridLayout.Center);
             GridLayout.Spec spRight = GridLayout.InvokeSpec(3, 1, GridLayout.Center);
 
-            // Row 0 is left for the headers, so detail rows start at 1.
+            // Row 0 is left for the headers, so detail rows start at 1. A second scan builds the
+            // grid again from the headers alone.
+            glDetalle.RemoveAllViews();
+            glDetalle.AddView(Head1);
+            glDetalle.AddView(Head2);
             int row = 1;
 
             //Armar detalle del pedido

@@ -94,13 +94,17 @@ namespace ElnoZa
                 // user with a name.
                 if (valida)
                 {
-                    // The reply of ModificaPedido is not checked; the screen moves to the main
-                    // menu whatever it returns.
-                    ws.ModificaPedido(pedido.tipcom, pedido.tipfac, pedido.nrosuc, pedido.nrofac, pedido.nrocli, pedido.moneda,
+                    // The screen moves to the main menu only when ModificaPedido answers "OK".
+                    string rta = ws.ModificaPedido(pedido.tipcom, pedido.tipfac, pedido.nrosuc, pedido.nrofac, pedido.nrocli, pedido.moneda,
                                       pedido.fecent, pedido.fecvto, pedido.fectrx, pedido.hortrx, pedido.coniva, pedido.concepto,
                                       pedido.estado, pedido.importe, pedido.iva21, pedido.iva105, pedido.nogravado, pedido.descuento,
                                       pedido.interes, pedido.imppgo, pedido.tipoPago, pedido.cuit, txtUsuario.Text,
                                       true, pedido.usrPreparo, pedido.codEstado, pedido.observaciones, pedido.usrControlo);
+                    if (rta != "OK")
+                    {
+                        await Mensaje.Mostrar("Error!", "Se produjo un error al enviar el pedido a control. Intente nuevamente.\nError: " + rta, this);
+                        return;
+                    }
 
                     Intent intent = new Intent(this, typeof(MenuPrincipal));
                     intent.PutExtra("idUsrLog", idUsrLog);

@@ -78,6 +78,8 @@ namespace ElnoZa
             cantLeido = Convert.ToInt32(Intent.GetStringExtra("cantLeido"));
             btnItem.Click += BtnItem_Click;
             btnConfirma.Click += BtnConfirma_Click;
+            // Enabled once BuscaPedidoCompleted has loaded the header that Confirmar writes back.
+            btnConfirma.Enabled = false;
             btnCancela.Click += BtnCancela_Click;
             // The handlers have to be attached before the async calls below start, otherwise a
             // fast completion would be lost.
@@ -95,15 +97,23 @@ namespace ElnoZa
             Toast.MakeText(this, "Este botón se encuentra deshabilitado", ToastLength.Short).Show();
         }
 
-        private void BtnCancela_Click(object sender, EventArgs e)
+        private async void BtnCancela_Click(object sender, EventArgs e)
         {
-            // Each line of `detalle` is sent back with the last argument set to 0. `detalle` is
-            // filled only by BuscaDetalleCompleted, so while it is empty no line is sent.
+            // Each line of the order is loaded into `detalle` and sent back with the last argument
+            // set to 0. If that fails the error is shown and the menu still opens.
             if (cantLeido > 0)
             {
-                foreach (sicom_PedidosDetalle Detalle in detalle)
+                try
                 {
-                    String salida = ws.ModificaPedidosDetalles(Detalle.tipcom, Detalle.tipfac, Detalle.nrosuc, Detalle.nrofac, Detalle.nrocli, Detalle.rubro, Detalle.codmer, Detalle.item, Detalle.fecent, Detalle.fecvto, Detalle.fectrx, Detalle.hortrx, Detalle.cantidad, Detalle.precio, Convert.ToDecimal(0));
+                    detalle = ws.BuscaDetalle(tipcom, tipfac, nrosuc, nrofac).ToList();
+                    foreach (sicom_PedidosDetalle Detalle in detalle)
+                    {
+                        String salida = ws.ModificaPedidosDetalles(Detalle.tipcom, Detalle.tipfac, Detalle.nrosuc, Detalle.nrofac, Detalle.nrocli, Detalle.rubro, Detalle.codmer, Detalle.item, Detalle.fecent, Detalle.fecvto, Detalle.fectrx, Detalle.hortrx, Detalle.cantidad, Detalle.precio, Convert.ToDecimal(0));
+                    }
+                }
+                catch (Exception ex)
+                {
+                    await Mensaje.Mostrar("Error!", "Se produjo un error al restaurar el pedido.\nError: " + ex.Message.ToString(), this);
                 }
             }
             var activity2 = new Intent(this, typeof(MenuPrincipal));
@@ -119,17 +129,22 @@ namespace ElnoZa
             try
             {
                 // Writes the order header back with the values read by BuscaPedido plus this user
-                // id. If the header has not arrived yet, the fields of the empty sicom_Pedidos
-                // instance are sent.
+                // id.
                 String salida = ws.ModificaPedido(pedido.tipcom, pedido.tipfac, pedido.nrosuc, pedido.nrofac, pedido.nrocli, pedido.moneda, pedido.fecent, pedido.fecvto, pedido.fectrx, pedido.hortrx,
                     pedido.coniva, pedido.concepto, pedido.estado, pedido.importe, pedido.iva21, pedido.iva105, pedido.nogravado, pedido.descuento, pedido.interes, pedido.imppgo, pedido.tipoPago, pedido.cuit, "",
                     true, idUsrLog, pedido.codEstado, pedido.observaciones, pedido.usrControlo);
+                if (salida != "OK")
+                {
+                    await Mensaje.Mostrar("Error!", "Se produjo un error al intentar cerrar el pedido.\nError: " + salida, this);
+                    return;
+                }
             }
             catch (Exception ex)
             {
-                // After the error is shown, execution still goes on to EnviaControl, so the user
-                // moves on even when the update failed.
+                // After the error is shown the user stays here; only a closed order goes on to
+                // EnviaControl.
                 await Mensaje.Mostrar("Error!", "Se produjo un error al intentar cerrar el pedido.\nError: " + ex.Message.ToString(), this);
+                return;
             }
             var activity2 = new Intent(this, typeof(EnviaControl));
             activity2.PutExtra("idUsrLog", idUsrLog);
@@ -238,7 +253,7 @@ namespace ElnoZa
             }
         }
 
-        private void Ws_BuscaPedidoCompleted(object sender, BuscaPedidoCompletedEventArgs e)
+        private async void Ws_BuscaPedidoCompleted(object sender, BuscaPedidoCompletedEventArgs e)
         {
             string error = string.Empty;
             if (e.Error != null)
@@ -264,6 +279,11 @@ namespace ElnoZa
                 lblObservaciones.Text = "Observaciones: " + pedido.observaciones;
                 //Productos
                 lblProductos.Text = "Productos: ";
+                btnConfirma.Enabled = true;
+            }
+            else
+            {
+                await Mensaje.Mostrar("Error!", "Se produjo un error al buscar el pedido.\nError: " + error, this);
             }
         }
 
@@ -271,7 +291,7 @@ namespace ElnoZa
         /// Builds the grid from the server's prepared lines, with quantities, names and locations
         /// already formatted as text.
         /// </summary>
-        private void Ws_ArmaDetallePedidoCompleted(object sender, ArmaDetallePedidoCompletedEventArgs e)
+        private async void Ws_ArmaDetallePedidoCompleted(object sender, ArmaDetallePedidoCompletedEventArgs e)
         {
             string error = string.Empty;
             if (e.Error != null)
@@ -341,6 +361,10 @@ namespace ElnoZa
                     glDetalle.AddView(lblLeer, new GridLayout.LayoutParams(colum2, col4));
                     j++;
                 }
+            }
+            else
+            {
+                await Mensaje.Mostrar("Error!", "Se produjo un error al buscar el detalle del pedido.\nError: " + error, this);
             }
         }
     }

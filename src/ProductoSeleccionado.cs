@@ -93,6 +93,8 @@ namespace ElnoZa
 
             btnScan = FindViewById<Button>(Resource.Id.btnScan);
             btnConfirma = FindViewById<Button>(Resource.Id.btn_Confirma);
+            // Confirmar waits, like the inputs, for a read product that matches the line.
+            btnConfirma.Enabled = false;
             btnCancela = FindViewById<Button>(Resource.Id.btn_Cancela);
 
             lblUbicacion = FindViewById<TextView>(Resource.Id.lblUbicacion);
@@ -196,11 +198,11 @@ namespace ElnoZa
             }
             else 
             {
-                // Input such as "12-ABC" is split at the first "-". The left part must parse as an
-                // int or Convert throws inside this async void handler.
+                // Input such as "12-ABC" is split at the first "-". A left part that is no int
+                // makes rubro 0, so no product is found.
                 if (txtCodbar.Text.Contains("-"))
                 {
-                    int rubro = Convert.ToInt32(txtCodbar.Text.Substring(0, txtCodbar.Text.IndexOf("-")));
+                    int.TryParse(txtCodbar.Text.Substring(0, txtCodbar.Text.IndexOf("-")), out int rubro);
                     string codmer = txtCodbar.Text.Substring(txtCodbar.Text.IndexOf("-") + 1);
                     ws.BuscaProductoAsync(rubro, codmer);
                 }
@@ -258,8 +260,8 @@ namespace ElnoZa
                 {
                     // The whole order is written back from the copy loaded in OnCreate, with the
                     // logged user in the preparer slot. Values changed on the server since then
-                    // are overwritten. If no product has matched yet, detalle is null and the
-                    // exception is shown by the catch.
+                    // are overwritten. Confirmar is enabled only while detalle is the matched line
+                    // and a location can be chosen.
                     ws.ModificaPedido(pedido.tipcom, pedido.tipfac, pedido.nrosuc, pedido.nrofac, pedido.nrocli,
                     pedido.moneda, pedido.fecent, pedido.fecvto, pedido.fectrx, pedido.hortrx, pedido.coniva,
                     pedido.concepto, pedido.estado, pedido.importe, pedido.iva21, pedido.iva105, pedido.nogravado,
@@ -302,10 +304,9 @@ namespace ElnoZa
                                                 altura);
 
                     // This local shadows the field holding the pending quantity. The stored
-                    // movement is the line's quantity from the detail record, negated so the stock
-                    // is recorded as taken out. For example, a detail quantity of 5 is stored as
-                    // -5.
-                    int cantidad = Convert.ToInt32(detalle.cantidad) * -1;
+                    // movement is the quantity read, negated so the stock is recorded as taken
+                    // out. For example, 5 units read are stored as -5.
+                    int cantidad = cantLeido * -1;
                     var rta = ws.AgregaMovStock(DateTime.Now, deposito, rack, columna, fila, altura, detalle.rubro, detalle.codmer, cantidad);
 
                     // A failed stock movement is reported, but the screen still returns to
@@ -416,6 +417,10 @@ namespace ElnoZa
                     }
                 }
             }
+            if (!Mensaje.Equals(string.Empty))
+            {
+                lblMensaje.Text = Mensaje;
+            }
         }
 
         private void Ws_BuscaProductoCompleted(object sender, WSRalbedex.BuscaProductoCompletedEventArgs e)
@@ -448,6 +453,10 @@ namespace ElnoZa
                         lblRubroCodigo.Text = "Rubro: - Código: ";
                     }
                 }
+            }
+            if (!Mensaje.Equals(string.Empty))
+            {
+                lblMensaje.Text = Mensaje;
             }
         }
 
@@ -508,6 +517,7 @@ namespace ElnoZa
                             }
                             ArrayAdapter adapterUbic = new ArrayAdapter(this, Android.Resource.Layout.SimpleSpinnerItem, arrUbic);
                             spnRack.Adapter = adapterUbic;
+                            btnConfirma.Enabled = arrUbic.Count > 0;
 
                             // The key is sent as "nrosuc-nrofac", for example 3 and 1520 become
                             // "3-1520". The result is appended to the label that the text-changed
@@ -518,6 +528,7 @@ namespace ElnoZa
                         {
                             lblMensaje.Text = "El producto leído no coincide con el seleccionado";
                             lblMensaje.SetTextColor(Color.DarkRed);
+                            btnConfirma.Enabled = false;
                             lblAleer.Visibility = ViewStates.Invisible;
                             txtAleer.Visibility = ViewStates.Invisible;
 
@@ -527,6 +538,7 @@ namespace ElnoZa
                     }
                     else
                     {
+                        btnConfirma.Enabled = false;
                         lblAleer.Visibility = ViewStates.Invisible;
                         txtAleer.Visibility = ViewStates.Invisible;
 
@@ -534,6 +546,10 @@ namespace ElnoZa
                         glUbicacion.Visibility = ViewStates.Invisible;
                     }
                 }
+            }
+            if (!Mensaje.Equals(string.Empty))
+            {
+                lblMensaje.Text = Mensaje;
             }
         }
         #endregion

@@ -177,6 +177,10 @@ namespace ElnoZa
                     }
                 }
             }
+            if (!errores.Equals(String.Empty))
+            {
+                lblMensaje.Text = "Se produjo un error al buscar los pedidos pendientes de controlar.\n\nError: " + errores;
+            }
 
             // Enabled again on every outcome, so the user can run another search.
             rbPedido.Enabled = true;

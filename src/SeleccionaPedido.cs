@@ -153,6 +153,7 @@ namespace ElnoZa
                     if (e.Cancelled)
                     {
                         errores = "La verificacion del puesto fue cancelada. Intente nuevamente";
+                        lblMensaje.Text = errores;
                     }
                     else
                     {
@@ -195,6 +196,9 @@ namespace ElnoZa
             catch (Exception excError)
             {
                 lblMensaje.Text = "Se produjo un error al buscar los pedidos pendientes.\n\nError: " + excError.Message.ToString();
+                rbPedido.Enabled = true;
+                rbFecha.Enabled = true;
+                rbCliente.Enabled = true;
             }
         }
         #endregion

@@ -90,9 +90,11 @@ namespace ElnoZa.Tests
             Assert.Equal("id_aleer EditText \"\"", Line(leido, "id_aleer"));
             Assert.Equal("lblAdicionales TextView \"Otros Pedidos:  1-102\"", Line(leido, "lblAdicionales"));
             Assert.Equal("spnRack Spinner [\"A 01 1 1 - Disponible: 50\", \"B 02 2 1 - Disponible: 20\"] selected 0", Line(leido, "spnRack"));
-            var pedido = app.Do("type id_aleer 5", "select spnRack 1", "click btn_Confirma");
-            Assert.Equal("glDetalle:1,0 TextView \"5/5\"", Line(pedido, "glDetalle:1,0"));
-            Assert.Equal("glDetalle:1,2 TextView \"A 01 1 1 (50)\\nB 02 2 1 (15)\"", Line(pedido, "glDetalle:1,2"));
+            var pedido = app.Do("type id_aleer 3", "select spnRack 1", "click btn_Confirma");
+            Assert.Equal("glDetalle:1,0 TextView \"5/3\"", Line(pedido, "glDetalle:1,0"));
+            Assert.Equal("glDetalle:1,2 TextView \"A 01 1 1 (50)\\nB 02 2 1 (17)\"", Line(pedido, "glDetalle:1,2"));
+            Assert.StartsWith("== MenuPrincipal", app.Do("click btnCancela"));
+            Assert.Equal("glDetalle:1,0 TextView \"5/0\"", Line(app.Start<PreparaPedido>("juan", Pedido101), "glDetalle:1,0"));
         }
 
         [Fact]
@@ -137,7 +139,9 @@ namespace ElnoZa.Tests
             Assert.Equal("lblDescriProd TextView \"Producto: Tornillo 10mm\"", Line(stock, "lblDescriProd"));
             Assert.Equal("lblStock TextView \"Stock total: 70\"", Line(stock, "lblStock"));
             Assert.Equal("lblUbicacion TextView \"Ubicacion:\\nA 01 1 1: 50\\nB 02 2 1: 20\"", Line(stock, "lblUbicacion"));
-            Assert.Equal("lblStock TextView \"Stock total: 3\"", Line(app.Do("type txtCodbar 7790001000028"), "lblStock"));
+            var codbar = app.Do("type txtCodbar 7790001000028");
+            Assert.Equal("lblDescriProd TextView \"Producto: Tuerca 10mm\"", Line(codbar, "lblDescriProd"));
+            Assert.Equal("lblStock TextView \"Stock total: 3\"", Line(codbar, "lblStock"));
         }
 
         [Fact]

@@ -31,9 +31,12 @@ namespace ElnoZa.Tests
         public void ReadingRefusesAnotherProductAndTooManyUnits()
         {
             app.Start<PreparaPedido>("juan", Pedido101);
-            var otro = app.Do("click glDetalle:1,3", "type id_CodBar 2-B300");
+            Assert.Equal("btn_Confirma Button \"Confirmar\" disabled", Line(app.Do("click glDetalle:1,3"), "btn_Confirma"));
+            Assert.Equal("lblRubroCodigo TextView \"Rubro: - Código: \"", Line(app.Do("type id_CodBar -A100"), "lblRubroCodigo"));
+            var otro = app.Do("type id_CodBar 2-B300");
             Assert.Equal("lblMensaje TextView \"El producto leído no coincide con el seleccionado\"", Line(otro, "lblMensaje"));
             Assert.Equal("id_aleer EditText \"\" invisible", Line(otro, "id_aleer"));
+            Assert.Equal("btn_Confirma Button \"Confirmar\" disabled", Line(otro, "btn_Confirma"));
             var demasiado = app.Do("type id_CodBar 1-A100", "type id_aleer 9", "click btn_Confirma");
             Assert.StartsWith("== ProductoSeleccionado", demasiado);
             Assert.Equal("lblMensaje TextView \"La cantidad ingresada es superior a la solicitada. Verifique los datos e intente nuevamente.\"", Line(demasiado, "lblMensaje"));
@@ -111,6 +114,20 @@ namespace ElnoZa.Tests
             Assert.StartsWith("== MenuPrincipal", app.Do("click btnScan", "click chkRechazo", "type txtRechazo falta una tuerca", "click btnConfirma"));
             Assert.Contains("No hay pedidos pendientes de controlar", app.Start<SeleccionaControl>("juan"));
             Assert.Contains("0001-00000091 - Kiosco Rio", app.Start<SeleccionaPedido>("maria"));
+            Assert.Equal("lblObservaciones TextView \"Observaciones: falta una tuerca\"", Line(app.Start<PreparaPedido>("maria", Pedido91), "lblObservaciones"));
+        }
+
+        [Fact]
+        public void WithTheServerDownAnOrderIsNeitherClosedNorListed()
+        {
+            app.Start<PreparaPedido>("juan", Pedido101);
+            app.StopServer();
+            Assert.Contains("dialog \"Error!\": \"Se produjo un error al intentar cerrar el pedido.", app.Do("click btnConfirma"));
+            Assert.StartsWith("== PreparaPedido", app.Do("press OK"));
+            var control = app.Start<SeleccionaControl>("juan");
+            Assert.StartsWith("lblMensaje TextView \"Se produjo un error al buscar los pedidos pendientes de controlar.", Line(control, "lblMensaje"));
+            app.Start<PreparaPedido>("juan", Pedido101);
+            Assert.Equal("btnConfirma Button \"Confirmar\" disabled", Line(app.Do("press OK", "press OK"), "btnConfirma"));
         }
 
         [Fact]
@@ -121,6 +138,9 @@ namespace ElnoZa.Tests
             Assert.Equal("lblRubroCodigo TextView \"Rubro: - Código: \"", Line(desconocido, "lblRubroCodigo"));
             Assert.Equal("lblStock TextView \"Stock: 0\"", Line(desconocido, "lblStock"));
             Assert.Equal("lblStock TextView \"Stock total: 0\"", Line(app.Do("type txtCodbar 3-C400"), "lblStock"));
+            var sinRubro = app.Do("type txtCodbar -C400");
+            Assert.Equal("lblRubroCodigo TextView \"Rubro: - Código: \"", Line(sinRubro, "lblRubroCodigo"));
+            Assert.Equal("lblDescriProd TextView \"Producto: \"", Line(sinRubro, "lblDescriProd"));
             app.Start<ConsultaStock>("ana");
             var otroDeposito = app.Do("type txtCodbar 3-C400");
             Assert.Equal("lblStock TextView \"Stock total: 8\"", Line(otroDeposito, "lblStock"));

@@ -63,6 +63,13 @@ namespace ElnoZa.Tests
             }
         }
 
+        /// <summary>Stops the server, as when the network is down.</summary>
+        public void StopServer()
+        {
+            server.Kill();
+            server.WaitForExit();
+        }
+
         /// <summary>Starts the launcher, or the screen T with the user id and the extras given as name, value pairs.</summary>
         public string Start<T>(string user = null, params string[] extras)
         {
@@ -88,7 +95,10 @@ namespace ElnoZa.Tests
         public void Dispose()
         {
             device.Dispose();
-            server.Kill();
+            if (!server.HasExited)
+            {
+                server.Kill();
+            }
             server.Dispose();
         }
     }

@@ -35,9 +35,9 @@ namespace ElnoZa.Alertas
             {
                 ad.SetIcon(Resource.Mipmap.ic_informacion);
             }
-            // Released by the button handler; the wait runs on a pool thread so the UI thread
-            // stays free to deliver the click.
-            EventWaitHandle waitHandle = new EventWaitHandle(false, EventResetMode.AutoReset);
+            // Released by the button handler, and disposed when the method returns; the wait runs
+            // on a pool thread so the UI thread stays free to deliver the click.
+            using EventWaitHandle waitHandle = new EventWaitHandle(false, EventResetMode.AutoReset);
             ad.SetButton("OK", (senderAlert, args) =>
             {
                 respuesta = "OK";
@@ -78,7 +78,7 @@ namespace ElnoZa.Alertas
             {
                 ad.SetIcon(Resource.Mipmap.ic_informacion);
             }
-            EventWaitHandle waitHandle = new EventWaitHandle(false, EventResetMode.AutoReset);
+            using EventWaitHandle waitHandle = new EventWaitHandle(false, EventResetMode.AutoReset);
 
             ad.SetButton("Aceptar", (senderAlert, args) =>
             {

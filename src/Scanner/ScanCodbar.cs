@@ -26,6 +26,7 @@ namespace ElnoZa.Scanner
         BarcodeDetector barcodeDetector;
         CameraSource cameraSource;
         const int RequestCameraPermissionID = 1001;
+        bool leido = false;
 
         /// <summary>
         /// Start the camera only after the user grants the permission asked for in SurfaceCreated;
@@ -83,6 +84,15 @@ namespace ElnoZa.Scanner
             barcodeDetector.SetProcessor(this);
         }
 
+        /// <summary>
+        /// Releases the camera source and, with it, the barcode detector.
+        /// </summary>
+        protected override void OnDestroy()
+        {
+            base.OnDestroy();
+            cameraSource.Release();
+        }
+
         #region Surface
         public void SurfaceChanged(ISurfaceHolder holder, [GeneratedEnum] Android.Graphics.Format format, int width, int height)
         {
@@ -124,10 +134,11 @@ namespace ElnoZa.Scanner
         public void ReceiveDetections(Detector.Detections detections)
         {
             SparseArray qrcodes = detections.DetectedItems;
-            // Empty frames are ignored; only the first item is used when several codes are seen at
-            // once.
-            if (qrcodes.Size() != 0)
+            // Empty frames are ignored; only the first item of the first frame with a code is
+            // used, so a code that stays in view is returned once.
+            if (qrcodes.Size() != 0 && !leido)
             {
+                leido = true;
                 txtResult.Post(() =>
                 {
                     Vibration.Vibrate(TimeSpan.FromSeconds(1));

@@ -206,6 +206,12 @@ namespace Android.App
 
         internal void Create() => OnCreate(null);
 
+        protected virtual void OnDestroy()
+        {
+        }
+
+        internal void Destroy() => OnDestroy();
+
         public virtual void OnBackPressed() => Finish();
 
         protected internal virtual void OnActivityResult(int requestCode, Result resultCode, Intent data)

@@ -291,6 +291,7 @@ namespace Android.Host
             }
             dialogs.RemoveAll(d => d.Context == activity);
             Surfaces(activity, false);
+            Post(activity.Destroy);
             var caller = activity.Caller;
             if (activity.RequestCode is int requestCode && stack.Contains(caller))
             {

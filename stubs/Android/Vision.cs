@@ -68,6 +68,13 @@ namespace Android.Gms.Vision
                 Device.Current.Camera = null;
             }
         }
+
+        /// <summary>Stops the camera and releases it with its detector, which gets no more frames.</summary>
+        public void Release()
+        {
+            Stop();
+            Detector.Processor = null;
+        }
     }
 }
 
