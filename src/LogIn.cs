@@ -70,11 +70,11 @@ namespace ElnoZa
                 bool valido = ws.ValidaUsuario(txtUsuario.Text, txtPass.Text);
                 if (valido)
                 {
-                    var activity2 = new Intent(this, typeof(MenuPrincipal));
+                    var intent = new Intent(this, typeof(MenuPrincipal));
                     // Every later screen reads the user id from this extra and passes it on, so
                     // the key "idUsrLog" must match everywhere.
-                    activity2.PutExtra("idUsrLog", txtUsuario.Text);
-                    this.StartActivity(activity2);
+                    intent.PutExtra("idUsrLog", txtUsuario.Text);
+                    this.StartActivity(intent);
                     // Clearing the task here means back from the menu cannot return to the sign-in
                     // screen.
                     this.FinishAffinity();

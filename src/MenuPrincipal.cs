@@ -59,9 +59,9 @@ namespace ElnoZa
         }
         private void BtnControlaPedidos_Click(object sender, System.EventArgs e)
         {
-            var activity2 = new Intent(this, typeof(SeleccionaControl));
-            activity2.PutExtra("idUsrLog", idUsrLog);
-            this.StartActivity(activity2);
+            var intent = new Intent(this, typeof(SeleccionaControl));
+            intent.PutExtra("idUsrLog", idUsrLog);
+            this.StartActivity(intent);
             // The menu is finished, so the opened screen has to start the menu again, with the
             // user id, to get back to it.
             this.FinishAffinity();
@@ -69,17 +69,17 @@ namespace ElnoZa
 
         private void BtnPreparaPedidos_Click(object sender, System.EventArgs e)
         {
-            var activity2 = new Intent(this, typeof(SeleccionaPedido));
-            activity2.PutExtra("idUsrLog", idUsrLog);
-            this.StartActivity(activity2);
+            var intent = new Intent(this, typeof(SeleccionaPedido));
+            intent.PutExtra("idUsrLog", idUsrLog);
+            this.StartActivity(intent);
             this.FinishAffinity();
         }
 
         private void BtnConsultaStock_Click(object sender, System.EventArgs e)
         {
-            var activity2 = new Intent(this, typeof(ConsultaStock));
-            activity2.PutExtra("idUsrLog", idUsrLog);
-            this.StartActivity(activity2);
+            var intent = new Intent(this, typeof(ConsultaStock));
+            intent.PutExtra("idUsrLog", idUsrLog);
+            this.StartActivity(intent);
             this.FinishAffinity();
         }
 

@@ -116,9 +116,9 @@ namespace ElnoZa
                     await Mensaje.Mostrar("Error!", "Se produjo un error al restaurar el pedido.\nError: " + ex.Message.ToString(), this);
                 }
             }
-            var activity2 = new Intent(this, typeof(MenuPrincipal));
-            activity2.PutExtra("idUsrLog", idUsrLog);
-            this.StartActivity(activity2);
+            var intent = new Intent(this, typeof(MenuPrincipal));
+            intent.PutExtra("idUsrLog", idUsrLog);
+            this.StartActivity(intent);
             // Clears the task and returns to the menu with the user id, because this screen cannot
             // be left with back.
             FinishAffinity();
@@ -146,23 +146,23 @@ namespace ElnoZa
                 await Mensaje.Mostrar("Error!", "Se produjo un error al intentar cerrar el pedido.\nError: " + ex.Message.ToString(), this);
                 return;
             }
-            var activity2 = new Intent(this, typeof(EnviaControl));
-            activity2.PutExtra("idUsrLog", idUsrLog);
-            activity2.PutExtra("tipcom", pedido.tipcom);
-            activity2.PutExtra("tipfac", pedido.tipfac);
+            var intent = new Intent(this, typeof(EnviaControl));
+            intent.PutExtra("idUsrLog", idUsrLog);
+            intent.PutExtra("tipcom", pedido.tipcom);
+            intent.PutExtra("tipfac", pedido.tipfac);
             // Numbers are passed as strings because the receiving screen reads them with
             // GetStringExtra and Convert.ToInt32.
-            activity2.PutExtra("nrosuc", pedido.nrosuc.ToString());
-            activity2.PutExtra("nrofac", pedido.nrofac.ToString());
-            this.StartActivity(activity2);
+            intent.PutExtra("nrosuc", pedido.nrosuc.ToString());
+            intent.PutExtra("nrofac", pedido.nrofac.ToString());
+            this.StartActivity(intent);
             FinishAffinity();
         }
 
         private void BtnItem_Click(object sender, EventArgs e)
         {
-            var activity2 = new Intent(this, typeof(MenuPrincipal));
-            activity2.PutExtra("idUsrLog", idUsrLog);
-            this.StartActivity(activity2);
+            var intent = new Intent(this, typeof(MenuPrincipal));
+            intent.PutExtra("idUsrLog", idUsrLog);
+            this.StartActivity(intent);
             FinishAffinity();
         }
 
@@ -233,19 +233,19 @@ namespace ElnoZa
                     lblLeer.Text = "Leer";
                     lblLeer.Click += (s, args) =>
                     {
-                        var activity2 = new Intent(this, typeof(ProductoSeleccionado));
-                        activity2.PutExtra("idUsrLog", idUsrLog);
+                        var intent = new Intent(this, typeof(ProductoSeleccionado));
+                        intent.PutExtra("idUsrLog", idUsrLog);
                         // Sends only the part before "/", which is the ordered quantity, as the
                         // pending quantity. For example, "12/3" gives "12".
-                        activity2.PutExtra("CantPendiente", lblCantidad.Text.Substring(0, lblCantidad.Text.IndexOf("/")));
-                        activity2.PutExtra("Producto", lblDescriProd.Text);
-                        activity2.PutExtra("tipcom", tipcom.ToString());
-                        activity2.PutExtra("tipfac", tipfac.ToString());
-                        activity2.PutExtra("nrosuc", nrosuc.ToString());
-                        activity2.PutExtra("nrofac", nrofac.ToString());
+                        intent.PutExtra("CantPendiente", lblCantidad.Text.Substring(0, lblCantidad.Text.IndexOf("/")));
+                        intent.PutExtra("Producto", lblDescriProd.Text);
+                        intent.PutExtra("tipcom", tipcom.ToString());
+                        intent.PutExtra("tipfac", tipfac.ToString());
+                        intent.PutExtra("nrosuc", nrosuc.ToString());
+                        intent.PutExtra("nrofac", nrofac.ToString());
                         // The line number tells ProductoSeleccionado which order line was read.
-                        activity2.PutExtra("item", item.item.ToString());
-                        this.StartActivity(activity2);
+                        intent.PutExtra("item", item.item.ToString());
+                        this.StartActivity(intent);
                     };
                     glDetalle.AddView(lblLeer, new GridLayout.LayoutParams(colum2, col4));
                     j++;
@@ -345,18 +345,18 @@ namespace ElnoZa
                     lblLeer.Text = "Leer";
                     lblLeer.Click += (s, args) =>
                     {
-                        var activity2 = new Intent(this, typeof(ProductoSeleccionado));
-                        activity2.PutExtra("idUsrLog", idUsrLog);
+                        var intent = new Intent(this, typeof(ProductoSeleccionado));
+                        intent.PutExtra("idUsrLog", idUsrLog);
                         // Everything before the first "/" in the server's quantity text is passed
                         // on as the pending quantity.
-                        activity2.PutExtra("CantPendiente", lblCantidad.Text.Substring(0, lblCantidad.Text.IndexOf("/")));
-                        activity2.PutExtra("Producto", lblDescriProd.Text);
-                        activity2.PutExtra("tipcom", tipcom.ToString());
-                        activity2.PutExtra("tipfac", tipfac.ToString());
-                        activity2.PutExtra("nrosuc", nrosuc.ToString());
-                        activity2.PutExtra("nrofac", nrofac.ToString());
-                        activity2.PutExtra("item", item.item.ToString());
-                        this.StartActivity(activity2);
+                        intent.PutExtra("CantPendiente", lblCantidad.Text.Substring(0, lblCantidad.Text.IndexOf("/")));
+                        intent.PutExtra("Producto", lblDescriProd.Text);
+                        intent.PutExtra("tipcom", tipcom.ToString());
+                        intent.PutExtra("tipfac", tipfac.ToString());
+                        intent.PutExtra("nrosuc", nrosuc.ToString());
+                        intent.PutExtra("nrofac", nrofac.ToString());
+                        intent.PutExtra("item", item.item.ToString());
+                        this.StartActivity(intent);
                     };
                     glDetalle.AddView(lblLeer, new GridLayout.LayoutParams(colum2, col4));
                     j++;
