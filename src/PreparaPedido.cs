@@ -196,13 +196,13 @@ namespace ElnoZa
                 foreach (sicom_PedidosDetalle item in detalle)
                 {
                     //cantidad pendiente
-                    GridLayout.Spec colum2 = GridLayout.InvokeSpec(j, 1, GridLayout.Center);
+                    GridLayout.Spec spRow = GridLayout.InvokeSpec(j, 1, GridLayout.Center);
                     TextView lblCantidad = new TextView(this);
                     // Shows "ordered/read" with both values truncated to integers. The Leer
                     // handler depends on the "/" in this text.
                     lblCantidad.Text = Convert.ToInt32(item.cantidad).ToString() + "/" + Convert.ToInt32(item.cantLeida).ToString();
                     lblCantidad.Gravity = GravityFlags.Left;
-                    glDetalle.AddView(lblCantidad, new GridLayout.LayoutParams(colum2, col1));
+                    glDetalle.AddView(lblCantidad, new GridLayout.LayoutParams(spRow, col1));
                     //producto
                     sicom_Productos prod = ws.BuscaProducto(item.rubro, item.codmer);
                     TextView lblDescriProd = new TextView(this)
@@ -210,7 +210,7 @@ namespace ElnoZa
                         Text = prod.codmer + " - " + prod.nombre,
                         Gravity = GravityFlags.Left
                     };
-                    glDetalle.AddView(lblDescriProd, new GridLayout.LayoutParams(colum2, col2));
+                    glDetalle.AddView(lblDescriProd, new GridLayout.LayoutParams(spRow, col2));
                     //Buscar Ubicaciones
                     List<sicom_stUbicaciones> Ubicaciones = ws.BuscaUbicaciones(idUsrLog, item.rubro, item.codmer, Convert.ToInt32(item.cantidad)).ToList();
                     String strUbicaciones = "";
@@ -225,13 +225,13 @@ namespace ElnoZa
                         Text = "****",
                         Gravity = GravityFlags.Left
                     };
-                    glDetalle.AddView(lblUbicaciones, new GridLayout.LayoutParams(colum2, col3));
+                    glDetalle.AddView(lblUbicaciones, new GridLayout.LayoutParams(spRow, col3));
                     //boton leer 
-                    Button lblLeer = new Button(this);
-                    lblLeer.SetBackgroundResource(Resource.Drawable.buttonshape);
-                    lblLeer.SetTextColor(Color.White);
-                    lblLeer.Text = "Leer";
-                    lblLeer.Click += (s, args) =>
+                    Button btnLeer = new Button(this);
+                    btnLeer.SetBackgroundResource(Resource.Drawable.buttonshape);
+                    btnLeer.SetTextColor(Color.White);
+                    btnLeer.Text = "Leer";
+                    btnLeer.Click += (s, args) =>
                     {
                         var intent = new Intent(this, typeof(ProductoSeleccionado));
                         intent.PutExtra("idUsrLog", idUsrLog);
@@ -247,7 +247,7 @@ namespace ElnoZa
                         intent.PutExtra("item", item.item.ToString());
                         this.StartActivity(intent);
                     };
-                    glDetalle.AddView(lblLeer, new GridLayout.LayoutParams(colum2, col4));
+                    glDetalle.AddView(btnLeer, new GridLayout.LayoutParams(spRow, col4));
                     j++;
                 }
             }
@@ -317,33 +317,33 @@ namespace ElnoZa
                 foreach (AppDetallePedido item in detaPedido)
                 {
                     //cantidad
-                    GridLayout.Spec colum2 = GridLayout.InvokeSpec(j, 1, GridLayout.Center);
+                    GridLayout.Spec spRow = GridLayout.InvokeSpec(j, 1, GridLayout.Center);
                     TextView lblCantidad = new TextView(this)
                     {
                         Text = item.cantidades,
                         Gravity = GravityFlags.Left
                     };
-                    glDetalle.AddView(lblCantidad, new GridLayout.LayoutParams(colum2, col1));
+                    glDetalle.AddView(lblCantidad, new GridLayout.LayoutParams(spRow, col1));
                     //producto
                     TextView lblDescriProd = new TextView(this)
                     {
                         Text = item.nombre,
                         Gravity = GravityFlags.Left
                     };
-                    glDetalle.AddView(lblDescriProd, new GridLayout.LayoutParams(colum2, col2));
+                    glDetalle.AddView(lblDescriProd, new GridLayout.LayoutParams(spRow, col2));
                     //ubicaciones
                     TextView lblUbicaciones = new TextView(this)
                     {
                         Text = item.ubicaciones,
                         Gravity = GravityFlags.Left
                     };                    
-                    glDetalle.AddView(lblUbicaciones, new GridLayout.LayoutParams(colum2, col3));
+                    glDetalle.AddView(lblUbicaciones, new GridLayout.LayoutParams(spRow, col3));
                     //boton leer 
-                    Button lblLeer = new Button(this);
-                    lblLeer.SetBackgroundResource(Resource.Drawable.buttonshape);
-                    lblLeer.SetTextColor(Color.White);
-                    lblLeer.Text = "Leer";
-                    lblLeer.Click += (s, args) =>
+                    Button btnLeer = new Button(this);
+                    btnLeer.SetBackgroundResource(Resource.Drawable.buttonshape);
+                    btnLeer.SetTextColor(Color.White);
+                    btnLeer.Text = "Leer";
+                    btnLeer.Click += (s, args) =>
                     {
                         var intent = new Intent(this, typeof(ProductoSeleccionado));
                         intent.PutExtra("idUsrLog", idUsrLog);
@@ -358,7 +358,7 @@ namespace ElnoZa
                         intent.PutExtra("item", item.item.ToString());
                         this.StartActivity(intent);
                     };
-                    glDetalle.AddView(lblLeer, new GridLayout.LayoutParams(colum2, col4));
+                    glDetalle.AddView(btnLeer, new GridLayout.LayoutParams(spRow, col4));
                     j++;
                 }
             }
