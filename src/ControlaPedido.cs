@@ -303,15 +303,14 @@ namespace ElnoZa
 
                         TextView txtCantidad = new TextView(this);
                         // Shown as ordered/read, e.g. "5/3".
-                        txtCantidad.Text = Convert.ToInt32(det.cantidad) + "/" + Convert.ToInt32(det.cantLeida);
+                        txtCantidad.Text = det.cantidad + "/" + det.cantLeida;
                         txtCantidad.Gravity = GravityFlags.Left;
-                        TextView lblCantidad = txtCantidad;
-                        glDetalle.AddView(lblCantidad, new GridLayout.LayoutParams(spRow, spLeft));
+                        glDetalle.AddView(txtCantidad, new GridLayout.LayoutParams(spRow, spLeft));
 
                         //Se busca la descripcion del producto
                         sicom_Productos producto = ws.BuscaProducto(det.rubro, det.codmer);
 
-                        TextView txtDescriProd = new TextView(this);
+                        TextView txtDescriProd;
                         if (producto != null && producto.codmer != "")
                         {
                             //si el producto existe

@@ -37,7 +37,7 @@ namespace ElnoZa
             btnControlaPedidos = FindViewById<Button>(Resource.Id.btnControlaPedidos);
             btnConsultaStock = FindViewById<Button>(Resource.Id.btnConsultaStock);
             ImgLogoEmpresa = FindViewById<ImageView>(Resource.Id.imgLogoEmpresa);
-            ImgLogoEmpresa.SetBackgroundResource((Resource.Drawable.logoEmpresa));
+            ImgLogoEmpresa.SetBackgroundResource(Resource.Drawable.logoEmpresa);
             btnPreparaPedidos.Click += BtnPreparaPedidos_Click;
             btnControlaPedidos.Click += BtnControlaPedidos_Click;
             btnConsultaStock.Click += BtnConsultaStock_Click;

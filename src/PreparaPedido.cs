@@ -108,12 +108,12 @@ namespace ElnoZa
                     detalle = ws.BuscaDetalle(tipcom, tipfac, nrosuc, nrofac).ToList();
                     foreach (sicom_PedidosDetalle Detalle in detalle)
                     {
-                        String salida = ws.ModificaPedidosDetalles(Detalle.tipcom, Detalle.tipfac, Detalle.nrosuc, Detalle.nrofac, Detalle.nrocli, Detalle.rubro, Detalle.codmer, Detalle.item, Detalle.fecent, Detalle.fecvto, Detalle.fectrx, Detalle.hortrx, Detalle.cantidad, Detalle.precio, Convert.ToDecimal(0));
+                        ws.ModificaPedidosDetalles(Detalle.tipcom, Detalle.tipfac, Detalle.nrosuc, Detalle.nrofac, Detalle.nrocli, Detalle.rubro, Detalle.codmer, Detalle.item, Detalle.fecent, Detalle.fecvto, Detalle.fectrx, Detalle.hortrx, Detalle.cantidad, Detalle.precio, 0);
                     }
                 }
                 catch (Exception ex)
                 {
-                    await Mensaje.Mostrar("Error!", "Se produjo un error al restaurar el pedido.\nError: " + ex.Message.ToString(), this);
+                    await Mensaje.Mostrar("Error!", "Se produjo un error al restaurar el pedido.\nError: " + ex.Message, this);
                 }
             }
             var intent = new Intent(this, typeof(MenuPrincipal));
@@ -143,7 +143,7 @@ namespace ElnoZa
             {
                 // After the error is shown the user stays here; only a closed order goes on to
                 // EnviaControl.
-                await Mensaje.Mostrar("Error!", "Se produjo un error al intentar cerrar el pedido.\nError: " + ex.Message.ToString(), this);
+                await Mensaje.Mostrar("Error!", "Se produjo un error al intentar cerrar el pedido.\nError: " + ex.Message, this);
                 return;
             }
             var intent = new Intent(this, typeof(EnviaControl));
@@ -198,9 +198,8 @@ namespace ElnoZa
                     //cantidad pendiente
                     GridLayout.Spec spRow = GridLayout.InvokeSpec(j, 1, GridLayout.Center);
                     TextView lblCantidad = new TextView(this);
-                    // Shows "ordered/read" with both values truncated to integers. The Leer
-                    // handler depends on the "/" in this text.
-                    lblCantidad.Text = Convert.ToInt32(item.cantidad).ToString() + "/" + Convert.ToInt32(item.cantLeida).ToString();
+                    // Shows "ordered/read". The Leer handler depends on the "/" in this text.
+                    lblCantidad.Text = item.cantidad + "/" + item.cantLeida;
                     lblCantidad.Gravity = GravityFlags.Left;
                     glDetalle.AddView(lblCantidad, new GridLayout.LayoutParams(spRow, col1));
                     //producto
@@ -212,7 +211,7 @@ namespace ElnoZa
                     };
                     glDetalle.AddView(lblDescriProd, new GridLayout.LayoutParams(spRow, col2));
                     //Buscar Ubicaciones
-                    List<sicom_stUbicaciones> Ubicaciones = ws.BuscaUbicaciones(idUsrLog, item.rubro, item.codmer, Convert.ToInt32(item.cantidad)).ToList();
+                    List<sicom_stUbicaciones> Ubicaciones = ws.BuscaUbicaciones(idUsrLog, item.rubro, item.codmer, item.cantidad).ToList();
                     String strUbicaciones = "";
                     foreach (sicom_stUbicaciones objUbicacion in Ubicaciones)
                     {

@@ -330,7 +330,7 @@ namespace ElnoZa
                 }
                 catch (Exception exc)
                 {
-                    await Mensaje.Mostrar("Error!", "Se produjo un error confirmar la lectura. Error: " + exc.Message.ToString(), this);
+                    await Mensaje.Mostrar("Error!", "Se produjo un error confirmar la lectura. Error: " + exc.Message, this);
                 }
             }
         }

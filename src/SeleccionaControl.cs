@@ -71,7 +71,7 @@ namespace ElnoZa
         private void BtnPedido_Click(object sender, EventArgs e)
         {
             Button btn = (Button)sender;
-            string datos = btn.Text.ToString();
+            string datos = btn.Text;
             int nrosuc, nrofac;
             // Parses the button text built in the completion handler, "0000-00000000 - concepto".
             // For nrosuc 12 and nrofac 345 the text is "0012-00000345 - ...", which gives "0012"

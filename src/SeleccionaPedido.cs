@@ -71,7 +71,7 @@ namespace ElnoZa
         private void BtnPedido_Click(object sender, EventArgs e)
         {
             Button btn = (Button)sender;
-            string datos = btn.Text.ToString();
+            string datos = btn.Text;
             int nrosuc, nrofac;
             // The offsets follow the "0000-00000000 - concepto" text built in the completion
             // handler. For example, "0003-00001234 - ..." gives nrosuc 3 and nrofac 1234. A wider
@@ -195,7 +195,7 @@ namespace ElnoZa
             }
             catch (Exception excError)
             {
-                lblMensaje.Text = "Se produjo un error al buscar los pedidos pendientes.\n\nError: " + excError.Message.ToString();
+                lblMensaje.Text = "Se produjo un error al buscar los pedidos pendientes.\n\nError: " + excError.Message;
                 rbPedido.Enabled = true;
                 rbFecha.Enabled = true;
                 rbCliente.Enabled = true;
