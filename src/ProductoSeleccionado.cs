@@ -352,12 +352,12 @@ namespace ElnoZa
 
         private void Ws_BuscaPedidosAdicionalesUserCompleted(object sender, WSRalbedex.BuscaPedidosAdicionalesUserCompletedEventArgs e)
         {
-            string Mensaje = string.Empty;
+            string error = string.Empty;
             string strLista = "";
 
             if (e.Error != null)
             {
-                Mensaje = e.Error.Message;
+                error = e.Error.Message;
             }
             else
             {
@@ -365,14 +365,14 @@ namespace ElnoZa
                 // updates the label, and errors are not shown.
                 if (e.Cancelled == true)
                 {
-                    Mensaje = "La busqueda del producto ha sido cancelada. Intente nuevamente.";
+                    error = "La busqueda del producto ha sido cancelada. Intente nuevamente.";
                 }
                 else
                 {
-                    Mensaje = string.Empty;
+                    error = string.Empty;
                     strLista = e.Result;
                 }
-                if (Mensaje.Equals(string.Empty))
+                if (error.Equals(string.Empty))
                 {
                     if (strLista != "")
                         lblAdicionales.Text = lblAdicionales.Text + " " + strLista;
@@ -384,27 +384,27 @@ namespace ElnoZa
 
         private void Ws_BuscaProductoCodbarCompleted(object sender, WSRalbedex.BuscaProductoCodbarCompletedEventArgs e)
         {
-            string Mensaje = string.Empty;
+            string error = string.Empty;
 
             if (e.Error != null)
             {
-                Mensaje = e.Error.Message;
+                error = e.Error.Message;
             }
             else
             {
                 if (e.Cancelled == true)
                 {
-                    Mensaje = "La busqueda del producto ha sido cancelada. Intente nuevamente.";
+                    error = "La busqueda del producto ha sido cancelada. Intente nuevamente.";
                 }
                 else
                 {
-                    Mensaje = string.Empty;
+                    error = string.Empty;
                     producto = e.Result;
                 }
                 // The product field is replaced by each completed lookup, including with null. The
                 // detail lookup then uses the item received from the intent, so only that line can
                 // match.
-                if (Mensaje.Equals(string.Empty))
+                if (error.Equals(string.Empty))
                 {
                     if (producto != null && producto.rubro > 0)
                     {
@@ -417,31 +417,31 @@ namespace ElnoZa
                     }
                 }
             }
-            if (!Mensaje.Equals(string.Empty))
+            if (!error.Equals(string.Empty))
             {
-                lblMensaje.Text = Mensaje;
+                lblMensaje.Text = error;
             }
         }
 
         private void Ws_BuscaProductoCompleted(object sender, WSRalbedex.BuscaProductoCompletedEventArgs e)
         {
-            string Mensaje = string.Empty;
+            string error = string.Empty;
             if (e.Error != null)
             {
-                Mensaje = e.Error.Message;
+                error = e.Error.Message;
             }
             else
             {
                 if (e.Cancelled == true)
                 {
-                    Mensaje = "La busqueda del producto ha sido cancelada. Intente nuevamente.";
+                    error = "La busqueda del producto ha sido cancelada. Intente nuevamente.";
                 }
                 else
                 {
-                    Mensaje = string.Empty;
+                    error = string.Empty;
                     producto = e.Result;
                 }
-                if (Mensaje.Equals(string.Empty))
+                if (error.Equals(string.Empty))
                 {
                     if (producto != null && producto.rubro > 0)
                     {
@@ -454,33 +454,33 @@ namespace ElnoZa
                     }
                 }
             }
-            if (!Mensaje.Equals(string.Empty))
+            if (!error.Equals(string.Empty))
             {
-                lblMensaje.Text = Mensaje;
+                lblMensaje.Text = error;
             }
         }
 
 
         private void Ws_BuscaDetalleRCCompleted(object sender, WSRalbedex.BuscaDetalleRCCompletedEventArgs e)
         {
-            string Mensaje = string.Empty;
+            string error = string.Empty;
 
             if (e.Error != null)
             {
-                Mensaje = e.Error.Message;
+                error = e.Error.Message;
             }
             else
             {
                 if (e.Cancelled == true)
                 {
-                    Mensaje = "La busqueda del detalle ha sido cancelada. Intente nuevamente.";
+                    error = "La busqueda del detalle ha sido cancelada. Intente nuevamente.";
                 }
                 else
                 {
-                    Mensaje = string.Empty;
+                    error = string.Empty;
                     detalle = e.Result;
                 }
-                if (Mensaje.Equals(string.Empty))
+                if (error.Equals(string.Empty))
                 {
                     // A detail with rubro 0 or an empty codmer counts as not found, and the inputs
                     // stay hidden.
@@ -547,9 +547,9 @@ namespace ElnoZa
                     }
                 }
             }
-            if (!Mensaje.Equals(string.Empty))
+            if (!error.Equals(string.Empty))
             {
-                lblMensaje.Text = Mensaje;
+                lblMensaje.Text = error;
             }
         }
         #endregion
